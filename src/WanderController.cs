@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class WanderController : MonoBehaviour
+{
+    [SerializeField]
+    private float speed;
+    private Rigidbody2D rb;
+    // Start is called before the first frame update
+    void Start()
+    {
+        rb = GetComponent<Rigidbody2D>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Set every frame, so collisions never change the horizontal speed for long.
+        rb.velocity = Vector2.right * speed;
+    }
+
+    private void OnTriggerEnter2D(Collider2D other) {
+        if(other.tag == "BottomWall"){
+            speed*=-1;
+            // It mirrors cleanly only when the speed is twice the x scale: scale 1 with speed 2
+            // gives -1.
+            transform.localScale += Vector3.right*speed;
+        }
+    }
+}
