@@ -45,15 +45,12 @@ public class Ball : MonoBehaviour
 
         GameObject.Find("CurrentScore").GetComponent<Text>().text = currentScore.ToString();
 
+        PlayerPrefs.SetInt("currentScore", currentScore);
+
         // highscore only when the currentscore is larger than the current highscore
         if (PlayerPrefs.GetInt("highScore", 0) < currentScore)
         {
             PlayerPrefs.SetInt("highScore", currentScore);
-        }
-
-        else
-        {
-            PlayerPrefs.SetInt("currentScore", currentScore);
         }
 
         // This balances the increment in Start.

@@ -117,7 +117,7 @@ public class Player : MonoBehaviour
     {
         if(!isDead){
             // The horizontal step per physics tick is limited to ±2 units.
-            rb.MovePosition(rb.position + new Vector2(Mathf.Clamp(handleInput(),-2f,2f), rb.position.y ));
+            rb.MovePosition(rb.position + new Vector2(Mathf.Clamp(handleInput(),-2f,2f), 0));
             if(nextLevel){
                 Debug.Log("next level called");
                 
