@@ -94,6 +94,10 @@ public class Player : MonoBehaviour
     void Update()
     {
         if(!isDead){
+            // A press can begin in a frame with no physics tick, so its origin is read here too.
+            if(Input.GetButtonDown("Fire1")){
+                temp = Input.mousePosition.x;
+            }
             t.text = GameManager.ballCount.ToString();
             // Only levels 1 and 2 lead on; once the level is 3, an empty field changes nothing.
             if(GameManager.ballCount == 0 && currentLevel == 1){

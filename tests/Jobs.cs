@@ -95,6 +95,8 @@ public class Jobs
         Run("move 1000");
         Assert.Equal(4f, At("Player").position.x, 0.001f);
         Assert.Equal(-4.37f, At("Player").position.y, 0.001f);
+        Run("release", "pause", "press 300", "play", "move 300");
+        Assert.Equal(4f, At("Player").position.x, 0.001f);
     }
 
     [Fact]
