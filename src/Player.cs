@@ -152,7 +152,7 @@ public class Player : MonoBehaviour
                 reachedEggCount = true;//at the same time turn wood on
                 reachedEggCountt = true;//wood fades on collision as well 
                 reachedEggCountt2 = false;
-            }else if(!reachedEggCountt || !reachedEggCountt2){
+            }else if(!isDead && (!reachedEggCountt || !reachedEggCountt2)){
                 StartCoroutine(die());
             }
         }
