@@ -21,9 +21,8 @@ public class WanderController : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D other) {
         if(other.tag == "BottomWall"){
             speed*=-1;
-            // It mirrors cleanly only when the speed is twice the x scale: scale 1 with speed 2
-            // gives -1.
-            transform.localScale += Vector3.right*speed;
+            // Negating the x scale mirrors the sprite, whatever the speed.
+            transform.localScale += Vector3.right*(-2*transform.localScale.x);
         }
     }
 }
