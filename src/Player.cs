@@ -144,9 +144,9 @@ public class Player : MonoBehaviour
             // drops to wood. With no shield, the player dies.
             if(reachedEggCountt == true){
                 reachedEggCountt = false;
-                base.gameObject.GetComponent<SpriteRenderer>().material = defaultMaterial;
+                gameObject.GetComponent<SpriteRenderer>().material = defaultMaterial;
             }else if(reachedEggCountt2 == true){
-                base.gameObject.GetComponent<SpriteRenderer>().material = woodPlayer;//when iron ends , after hit revert to wood
+                gameObject.GetComponent<SpriteRenderer>().material = woodPlayer;//when iron ends , after hit revert to wood
                 // Update starts powerUp again, so the drop to wood also gets the slow-motion
                 // burst.
                 reachedEggCount = true;//at the same time turn wood on
@@ -250,7 +250,7 @@ public class Player : MonoBehaviour
 
         Time.timeScale = 1f;
         Time.fixedDeltaTime *= 5f;
-        base.gameObject.GetComponent<SpriteRenderer>().material = woodPlayer;
+        gameObject.GetComponent<SpriteRenderer>().material = woodPlayer;
     }
     IEnumerator powerUp2(){
         Time.timeScale = 0.2f;
@@ -262,7 +262,7 @@ public class Player : MonoBehaviour
         yield return new WaitForSeconds(0.6f);
         Time.timeScale = 1f;
         Time.fixedDeltaTime *= 5f;
-        base.gameObject.GetComponent<SpriteRenderer>().material = ironPlayer;
+        gameObject.GetComponent<SpriteRenderer>().material = ironPlayer;
     }
 
 
