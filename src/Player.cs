@@ -55,14 +55,14 @@ public class Player : MonoBehaviour
     [SerializeField]
     public static int eggCount;
     /// <summary>
-    /// The first flag of each pair makes Update start that power-up coroutine once. The "t" flag
+    /// The first flag of each pair makes Update start that power-up coroutine once. The shield flag
     /// keeps the shield up until the next ball hit uses it.
     /// </summary>
-    bool reachedEggCount;
-    bool reachedEggCountt;
+    bool startWoodPowerUp;
+    bool woodShield;
 
-    bool reachedEggCount2;
-    bool reachedEggCountt2;
+    bool startIronPowerUp;
+    bool ironShield;
     private float slowFactor = 10f;
 
     [SerializeField]
@@ -107,10 +107,10 @@ public class Player : MonoBehaviour
             }
 
             // The coroutine clears its flag before its first yield, so it starts only once.
-            if(reachedEggCount == true){
+            if(startWoodPowerUp == true){
                 StartCoroutine(powerUp());
             }
-            if(reachedEggCount2 == true){
+            if(startIronPowerUp == true){
                 StartCoroutine(powerUp2());
             }
         }
@@ -142,17 +142,17 @@ public class Player : MonoBehaviour
             FindObjectOfType<AudioManager>().play("Hit");
             // A wood shield takes one hit and returns to the default look. Iron takes one hit and
             // drops to wood. With no shield, the player dies.
-            if(reachedEggCountt == true){
-                reachedEggCountt = false;
+            if(woodShield == true){
+                woodShield = false;
                 gameObject.GetComponent<SpriteRenderer>().material = defaultMaterial;
-            }else if(reachedEggCountt2 == true){
+            }else if(ironShield == true){
                 gameObject.GetComponent<SpriteRenderer>().material = woodPlayer;//when iron ends , after hit revert to wood
                 // Update starts powerUp again, so the drop to wood also gets the slow-motion
                 // burst.
-                reachedEggCount = true;//at the same time turn wood on
-                reachedEggCountt = true;//wood fades on collision as well 
-                reachedEggCountt2 = false;
-            }else if(!isDead && (!reachedEggCountt || !reachedEggCountt2)){
+                startWoodPowerUp = true;//at the same time turn wood on
+                woodShield = true;//wood fades on collision as well 
+                ironShield = false;
+            }else if(!isDead && (!woodShield || !ironShield)){
                 StartCoroutine(die());
             }
         }
@@ -171,14 +171,14 @@ public class Player : MonoBehaviour
             // The fifth egg still adds 0.20; the smaller step applies from the sixth egg.
             if(eggCount == 5){
                 eggFillAmount = 0.08f;
-                reachedEggCount = true;//enables power up wood mode
-                reachedEggCountt = true;//enables fading of power up mode into player on collsion
+                startWoodPowerUp = true;//enables power up wood mode
+                woodShield = true;//enables fading of power up mode into player on collsion
             }
             else if(eggCount == 12){
-                reachedEggCount = false;
-                reachedEggCountt = false;
-                reachedEggCount2 = true;//enables power up iron mode
-                reachedEggCountt2 = true;//enables fading of power up mode into player on collsion
+                startWoodPowerUp = false;
+                woodShield = false;
+                startIronPowerUp = true;//enables power up iron mode
+                ironShield = true;//enables fading of power up mode into player on collsion
                 // The count restarts after iron, so wood comes again at five more eggs.
                 eggCount = 0;
                 eggCountUI.text = eggCount.ToString();
@@ -241,7 +241,7 @@ public class Player : MonoBehaviour
         // Physics steps shrink by the same factor so they keep their real-time rate. Each divide
         // must be matched by the multiply after the wait.
         Time.fixedDeltaTime /= 5f;
-        reachedEggCount=false;//this is so update doesnt invoke repeatedly
+        startWoodPowerUp=false;//this is so update doesnt invoke repeatedly
         Destroy(go,2f);
 
         
@@ -256,7 +256,7 @@ public class Player : MonoBehaviour
         Time.timeScale = 0.2f;
         Time.fixedDeltaTime /= 5f;
         Instantiate(ironSpawnPS,transform.position,Quaternion.identity);
-        reachedEggCount2=false;//this is so update doesnt invoke repeatedly
+        startIronPowerUp=false;//this is so update doesnt invoke repeatedly
        
 
         yield return new WaitForSeconds(0.6f);
