@@ -28,7 +28,7 @@ public class Player : MonoBehaviour
     public GameObject ball;
 
     public float speed = 4f;
-    private float temp;
+    private float pressStartX;
     private float diff;
     [SerializeField]
     private Canvas gamePlayCanvas;
@@ -96,7 +96,7 @@ public class Player : MonoBehaviour
         if(!isDead){
             // A press can begin in a frame with no physics tick, so its origin is read here too.
             if(Input.GetButtonDown("Fire1")){
-                temp = Input.mousePosition.x;
+                pressStartX = Input.mousePosition.x;
             }
             t.text = GameManager.ballCount.ToString();
             // Only levels 1 and 2 lead on; once the level is 3, an empty field changes nothing.
@@ -224,11 +224,11 @@ public class Player : MonoBehaviour
     float handleInput(){
         
         if(Input.GetButtonDown("Fire1")){
-            temp = Input.mousePosition.x;
+            pressStartX = Input.mousePosition.x;
         }
 
         if(Input.GetButton("Fire1")){
-            diff = Input.mousePosition.x - temp;
+            diff = Input.mousePosition.x - pressStartX;
             return  diff * Time.fixedDeltaTime;
         }
         return 0f;
